@@ -1,0 +1,59 @@
+using System;
+using System.Text;
+using Dex2;
+using RSearch;
+using EikonDesktopDataAPI;
+
+namespace EikonConnect.Properties
+{
+  /// <summary>
+  /// Arguments: Search &lt;query&gt; &lt;text&gt;, View &lt;code&gt;, or TimeSeries &lt;code&gt;
+  /// &lt;view&gt; &lt;field&gt; &lt;start&gt; &lt;end&gt;; unknown commands do nothing.
+  /// </summary>
+  class EikonService
+  {
+    [STAThread]
+    static void Main(string[] args)
+    {
+          if (args[0] == "Search")
+            {
+              ApiConnectionService controller = new ApiConnectionService();
+              SearchService queryExample = new SearchService(controller.Instance.CreateRSearchMgr());
+
+              // Wraps the text in single quotes, e.g. abc becomes Search:'abc' with a trailing
+              // space.
+              String searchStr = String.Format("Search:{0} ", string.Concat("'", args[2], "'"));
+              object[] results = queryExample.QuerySync(args[1], searchStr, "NBROWS:2000");
+              string RIC_values = "";
+              StringBuilder result = new StringBuilder();
+              var delimiter2 = "!|%";
+              var delimiter = "%|!";
+              string[] lines;
+              TRService TRService = new TRService();
+              if (results.Length!=0)
+                RIC_values = TRService.getRICName(controller.eikonApi,results);
+              // Name lines are matched to results by position, so blank rows removed here shift
+              // the pairing.
+              lines = RIC_values.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+              for (int i = 0; i <= results.Length-1; ++i)
+              {
+                if (i != 0) result.Append(delimiter);
+                // Output pairs are code!|%name separated by %|!.
+                result.Append(results[i].ToString()).Append(delimiter2).Append(lines[i]);
+              }
+              Console.WriteLine(result.ToString());
+              Console.ReadLine();
+            }
+            else if (args[0]=="View")
+            {
+              ViewService controller = new ViewService();
+              controller.GetSeriesView(args[1]);
+            }
+            else if (args[0] == "TimeSeries")
+            {
+              TimeSeriesService controller = new TimeSeriesService();
+              controller.GetTimeSeries(args[1], args[2], args[3], args[4], args[5]);
+            }
+    }
+  }
+}
