@@ -30,6 +30,12 @@ namespace EikonConnect
             resetEventInitialize.WaitOne();
         }
 
+        private void Connect()
+        {
+            eikonApi.OnStatusChanged += EikonApiOnOnStatusChanged;
+            eikonApi.Initialize();
+        }
+
         /// <summary>
         /// Any known status, connected or not, ends the wait; an unlisted value throws before the
         /// frame is stopped.

@@ -35,7 +35,16 @@ namespace EikonConnect
             cookie = searchMgr.Initialize(RSearch_ClientType.RS_CT_EIKON);
         }
 
-        
+        public object[] QuerySync(string query, string criteria, string options)
+        {
+            resetEventUpdated = new System.Threading.ManualResetEvent(false);
+            this.query = searchMgr.CreateQuery(cookie);
+            this.query.OnUpdate += query_OnUpdate;
+            this.query.Send(query, criteria, options);
+            ApiConnectionService.PushDispatcherFrame();
+            resetEventUpdated.WaitOne();
+            return queryResults.ToArray();
+        }
 
         /// <summary>
         /// The instrument list is indexed from 1, hence i + 1 for a zero-based loop over Count

@@ -23,14 +23,15 @@ namespace EikonConnect
         ManualResetEvent resetEventUpdated; 
 
         /// <summary>
-        /// Returns whatever RICName holds when CreateDex2Mgr returns; the name text is filled in
-        /// only by OnUpdate.
+        /// Waits in the shared frame until OnUpdate has filled RICName, then returns it.
         /// </summary>
         public string getRICName(EikonDesktopDataAPI.EikonDesktopDataAPI MyEikonDesktopDataAPI, object[] InstrumentIDList)
         {
             this.InstrumentIDList = InstrumentIDList;
             this.MyEikonDesktopDataAPI = MyEikonDesktopDataAPI;
             CreateDex2Mgr();
+            ApiConnectionService.PushDispatcherFrame();
+            resetEventUpdated.WaitOne();
 
             return RICName;
         }
@@ -47,6 +48,15 @@ namespace EikonConnect
 
             CreateRData();
             RequestDex2Data();
+        }
+
+        private void CreateRData()
+        {
+            resetEventUpdated = new ManualResetEvent(false);
+            MyRData = MyDex2Mgr.CreateRData(MyDex2Cookie);
+            MyRData.InstrumentIDList = InstrumentIDList;
+            MyRData.FieldList = new object[] { "TR.CommonName" };
+            MyRData.OnUpdate += OnUpdate;
         }
 
         private void ReleaseDex2Mgr()
