@@ -29,14 +29,12 @@ namespace Dex2
         {
             var instruments = (object[])InstrumentIDList;
             var fields = (object[])FieldList;
+            var names = TerminalData.Records("instrument").ToLookup(f => f[1], f => f[3]);
             var data = new object[instruments.Length, fields.Length];
             for (int i = 0; i < instruments.Length; i++)
                 for (int j = 0; j < fields.Length; j++)
                     if ((string)fields[j] == "TR.CommonName")
-                        data[i, j] = TerminalData.Records("instrument")
-                            .Where(f => f[1] == instruments[i].ToString())
-                            .Select(f => f[3])
-                            .FirstOrDefault();
+                        data[i, j] = names[instruments[i].ToString()].FirstOrDefault();
             Data = data;
             TerminalData.Deliver(() => OnUpdate?.Invoke(DEX2_DataStatus.DE_DS_FULL, null));
         }
