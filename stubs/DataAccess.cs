@@ -134,16 +134,20 @@ namespace ThomsonReuters.Desktop.SDK.DataAccess.TimeSeries
         public TimeSeriesRequestSetup SetupDataRequest() => new TimeSeriesRequestSetup();
     }
 
-    /// <summary>Collects a daily series request; CreateAndSend answers it from the data file.</summary>
+    /// <summary>
+    /// Collects a daily series request; CreateAndSend answers it from the data file, with the values
+    /// of the requested fields in order, empty for a field that the view doesn't hold.
+    /// </summary>
     public class TimeSeriesRequestSetup : ITimeSeriesDataRequest
     {
         string ric, view;
+        IEnumerable<string> fields;
         DateTime from, to;
         Action<DataChunk> onDataReceived;
 
         public TimeSeriesRequestSetup WithRic(string ric) { this.ric = ric; return this; }
         public TimeSeriesRequestSetup WithView(string view) { this.view = view; return this; }
-        public TimeSeriesRequestSetup WithAllFields() => this;
+        public TimeSeriesRequestSetup WithFields(IEnumerable<string> fields) { this.fields = fields; return this; }
         public TimeSeriesRequestSetup WithInterval(CommonInterval interval) => this;
         public TimeSeriesRequestSetup From(DateTime from) { this.from = from; return this; }
         public TimeSeriesRequestSetup To(DateTime to) { this.to = to; return this; }
@@ -151,12 +155,17 @@ namespace ThomsonReuters.Desktop.SDK.DataAccess.TimeSeries
 
         public ITimeSeriesDataRequest CreateAndSend()
         {
+            var viewFields = TerminalData.Records("view")
+                .Where(f => f[1] == ric && f[2] == view)
+                .Select(f => f[4].Split(',').ToList())
+                .FirstOrDefault() ?? new List<string>();
+            var positions = fields.Select(name => viewFields.IndexOf(name)).ToList();
             var ticks = TerminalData.Records("daily")
                 .Where(f => f[1] == ric && f[2] == view)
                 .Select(f => new TickRecord
                 {
                     Timestamp = DateTime.ParseExact(f[3], "yyyy-MM-dd", CultureInfo.InvariantCulture),
-                    Values = f.Skip(4).ToArray()
+                    Values = positions.Select(i => i > 0 && 3 + i < f.Length ? f[3 + i] : "").ToArray()
                 })
                 .Where(t => t.Timestamp >= from.Date && t.Timestamp <= to.Date)
                 .OrderBy(t => t.Timestamp)

@@ -65,12 +65,12 @@ namespace EikonConnect
         public static void PushDispatcherFrame() => Dispatcher.PushFrame(GetDispatcherFrame());
 
         /// <summary>
-        /// Leaves the frame loop and clears Frame, so the next GetDispatcherFrame creates a fresh
-        /// one.
+        /// Leaves the frame loop, if one is tracked, and clears Frame, so the next GetDispatcherFrame
+        /// creates a fresh one.
         /// </summary>
         public static void StopMessagePump()
         {
-            Frame.Continue = false;
+            if (Frame != null) Frame.Continue = false;
             Frame = null;
         }
 

@@ -69,12 +69,13 @@ namespace EikonConnect
 
         /// <summary>
         /// Flattens the two-dimensional data array into one line per row, each cell preceded by a
-        /// space.
+        /// space; an update without data, such as an error or a timeout, leaves the names empty.
         /// </summary>
         public void OnUpdate(DEX2_DataStatus DataStatus, Object Error)
         {
             var temp = "";
             Array array = MyRData.Data as Array;
+            if (array != null)
             for (long iRd = array.GetLowerBound(0); iRd <= array.GetUpperBound(0); ++iRd)
             {
                 for (long iCmp = array.GetLowerBound(1); iCmp <= array.GetUpperBound(1); ++iCmp)

@@ -18,6 +18,7 @@ namespace EikonConnect
         private ITimeSeriesDataService timeSeries;
         public DispatcherFrame frame;
         StringBuilder result = new StringBuilder();
+        int num = 0;
         private ITimeSeriesDataRequest request;
 
         /// <summary>
@@ -38,7 +39,7 @@ namespace EikonConnect
             request = timeSeries.SetupDataRequest()
              .WithRic(symbol)
              .WithView(view)
-             .WithAllFields()
+             .WithFields(new[] { field })
              .WithInterval(CommonInterval.Daily)
              .From(Convert.ToDateTime(start))
              .To(Convert.ToDateTime(end))
@@ -101,7 +102,6 @@ namespace EikonConnect
             // 1/2/2020!|%101.5%|!1/3/2020!|%102.
             var delimiter2 = "!|%";
             var delimiter = "%|!";
-            var num = 0;
             bool _isNumeric;
             foreach (var tick in chunk.Records.ToTickRecords())
             {
@@ -110,8 +110,8 @@ namespace EikonConnect
                     var temp = "";
                     temp = tick.Values.ToArray()[0].ToString();
                     if(temp!=""){
-                        // num counts written records, so no separator precedes the first one even
-                        // if earlier records were skipped.
+                        // num counts the records written from every chunk, so no separator precedes
+                        // the first one even if earlier records were skipped.
                         if (num != 0) result.Append(delimiter);
                         result.Append(tick.Timestamp.Value.ToShortDateString()).Append(delimiter2).Append(temp);
                         num++;

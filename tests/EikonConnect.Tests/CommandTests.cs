@@ -58,6 +58,9 @@ namespace EikonConnect.Tests
             // 2024-01-10 has no close, so the line starts with the next day.
             Assert.Equal("01/11/2024!|%151.99%|!01/12/2024!|%149.21\n",
                 Run("TimeSeries", "IBM.N", "TRDPRC_1", "CLOSE", "2024-01-10", "2024-01-12"));
+            // The series is of the field asked for, not the view's first one.
+            Assert.Equal("01/10/2024!|%154.60%|!01/11/2024!|%151.95%|!01/12/2024!|%151.99\n",
+                Run("TimeSeries", "IBM.N", "TRDPRC_1", "OPEN", "2024-01-10", "2024-01-12"));
         }
     }
 }

@@ -33,13 +33,13 @@ namespace EikonConnect.Properties
               if (results.Length!=0)
                 RIC_values = TRService.getRICName(controller.eikonApi,results);
               // Name lines are matched to results by position, so blank rows removed here shift
-              // the pairing.
+              // the pairing; a result without a name line gets an empty name.
               lines = RIC_values.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
               for (int i = 0; i <= results.Length-1; ++i)
               {
                 if (i != 0) result.Append(delimiter);
                 // Output pairs are code!|%name separated by %|!.
-                result.Append(results[i].ToString()).Append(delimiter2).Append(lines[i]);
+                result.Append(results[i].ToString()).Append(delimiter2).Append(i < lines.Length ? lines[i] : "");
               }
               Console.WriteLine(result.ToString());
               Console.ReadLine();
