@@ -17,21 +17,21 @@ namespace EikonConnect.Properties
     {
           if (args[0] == "Search")
             {
-              ApiConnectionService controller = new ApiConnectionService();
-              SearchService queryExample = new SearchService(controller.Instance.CreateRSearchMgr());
+              ApiConnectionService connection = new ApiConnectionService();
+              SearchService searchService = new SearchService(connection.Instance.CreateRSearchMgr());
 
               // Wraps the text in single quotes, e.g. abc becomes Search:'abc' with a trailing
               // space.
-              String searchStr = String.Format("Search:{0} ", string.Concat("'", args[2], "'"));
-              object[] results = queryExample.QuerySync(args[1], searchStr, "NBROWS:2000");
+              String searchStr = String.Format("Search:'{0}' ", args[2]);
+              object[] results = searchService.QuerySync(args[1], searchStr, "NBROWS:2000");
               string RIC_values = "";
               StringBuilder result = new StringBuilder();
               var delimiter2 = "!|%";
               var delimiter = "%|!";
               string[] lines;
-              TRService TRService = new TRService();
+              TRService trService = new TRService();
               if (results.Length!=0)
-                RIC_values = TRService.getRICName(controller.eikonApi,results);
+                RIC_values = trService.getRICName(connection.eikonApi,results);
               // Name lines are matched to results by position, so blank rows removed here shift
               // the pairing; a result without a name line gets an empty name.
               lines = RIC_values.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
@@ -46,13 +46,13 @@ namespace EikonConnect.Properties
             }
             else if (args[0]=="View")
             {
-              ViewService controller = new ViewService();
-              controller.GetSeriesView(args[1]);
+              ViewService viewService = new ViewService();
+              viewService.GetSeriesView(args[1]);
             }
             else if (args[0] == "TimeSeries")
             {
-              TimeSeriesService controller = new TimeSeriesService();
-              controller.GetTimeSeries(args[1], args[2], args[3], args[4], args[5]);
+              TimeSeriesService timeSeriesService = new TimeSeriesService();
+              timeSeriesService.GetTimeSeries(args[1], args[2], args[3], args[4], args[5]);
             }
     }
   }
