@@ -100,8 +100,8 @@ namespace EikonConnect
             double _temp;
             // Pairs are joined as date!|%value and separated by %|!, e.g.
             // 1/2/2020!|%101.5%|!1/3/2020!|%102.
-            var delimiter2 = "!|%";
-            var delimiter = "%|!";
+            var partDelimiter = "!|%";
+            var itemDelimiter = "%|!";
             bool _isNumeric;
             foreach (var tick in chunk.Records.ToTickRecords())
             {
@@ -112,8 +112,8 @@ namespace EikonConnect
                     if(temp!=""){
                         // num counts the records written from every chunk, so no separator precedes
                         // the first one even if earlier records were skipped.
-                        if (num != 0) result.Append(delimiter);
-                        result.Append(tick.Timestamp.Value.ToShortDateString()).Append(delimiter2).Append(temp);
+                        if (num != 0) result.Append(itemDelimiter);
+                        result.Append(tick.Timestamp.Value.ToShortDateString()).Append(partDelimiter).Append(temp);
                         num++;
                     }
                 }

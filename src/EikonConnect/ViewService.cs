@@ -80,15 +80,15 @@ namespace EikonConnect
         /// </summary>
         private void ViewsCallback(IEnumerable<View> views)
         {
-            var delimiter2 = "%|!";
-            var delimiter = "!|%";
+            var partDelimiter = "%|!";
+            var itemDelimiter = "!|%";
             var num = 0;
             foreach (var view in views)
             {
                 var interval = view.Intervals.First();
                 var fields = interval.Fields.ToArray();
-                if (num != 0) result.Append(delimiter);
-                result.Append(view.Name).Append(delimiter2).Append(interval.Type).Append(delimiter2).Append(fields[1].Name);
+                if (num != 0) result.Append(itemDelimiter);
+                result.Append(view.Name).Append(partDelimiter).Append(interval.Type).Append(partDelimiter).Append(fields[1].Name);
                 num++;
             }
 

@@ -26,8 +26,8 @@ namespace EikonConnect.Properties
               object[] results = searchService.QuerySync(args[1], searchStr, "NBROWS:2000");
               string RIC_values = "";
               StringBuilder result = new StringBuilder();
-              var delimiter2 = "!|%";
-              var delimiter = "%|!";
+              var partDelimiter = "!|%";
+              var itemDelimiter = "%|!";
               string[] lines;
               TRService trService = new TRService();
               if (results.Length!=0)
@@ -37,9 +37,9 @@ namespace EikonConnect.Properties
               lines = RIC_values.Split(new string[] { "\n", "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
               for (int i = 0; i <= results.Length-1; ++i)
               {
-                if (i != 0) result.Append(delimiter);
+                if (i != 0) result.Append(itemDelimiter);
                 // Output pairs are code!|%name separated by %|!.
-                result.Append(results[i].ToString()).Append(delimiter2).Append(i < lines.Length ? lines[i] : "");
+                result.Append(results[i].ToString()).Append(partDelimiter).Append(i < lines.Length ? lines[i] : "");
               }
               Console.WriteLine(result.ToString());
               Console.ReadLine();
