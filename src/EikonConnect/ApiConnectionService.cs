@@ -32,7 +32,7 @@ namespace EikonConnect
 
         private void Connect()
         {
-            eikonApi.OnStatusChanged += EikonApiOnOnStatusChanged;
+            eikonApi.OnStatusChanged += EikonApiOnStatusChanged;
             eikonApi.Initialize();
         }
 
@@ -40,7 +40,7 @@ namespace EikonConnect
         /// Any known status, connected or not, ends the wait; an unlisted value throws before the
         /// frame is stopped.
         /// </summary>
-        private void EikonApiOnOnStatusChanged(EEikonStatus eStatus)
+        private void EikonApiOnStatusChanged(EEikonStatus eStatus)
         {
             switch (eStatus)
             {
