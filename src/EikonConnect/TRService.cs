@@ -73,17 +73,17 @@ namespace EikonConnect
         /// </summary>
         public void OnUpdate(DEX2_DataStatus DataStatus, Object Error)
         {
-            var temp = "";
+            var names = "";
             Array array = MyRData.Data as Array;
             if (array != null)
             for (long iRd = array.GetLowerBound(0); iRd <= array.GetUpperBound(0); ++iRd)
             {
                 for (long iCmp = array.GetLowerBound(1); iCmp <= array.GetUpperBound(1); ++iCmp)
-                    temp += " " + array.GetValue(iRd, iCmp);
+                    names += " " + array.GetValue(iRd, iCmp);
     
-                temp += Environment.NewLine;
+                names += Environment.NewLine;
             }
-            RICName = temp;
+            RICName = names;
             // Stops the shared connection frame and signals the waiting event.
             ApiConnectionService.StopMessagePump();
             resetEventUpdated.Set();

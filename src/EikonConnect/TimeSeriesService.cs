@@ -97,23 +97,19 @@ namespace EikonConnect
         /// </summary>
         private void DataReceivedCallback(DataChunk chunk)
         {
-            double _temp;
             // Pairs are joined as date!|%value and separated by %|!, e.g.
             // 1/2/2020!|%101.5%|!1/3/2020!|%102.
             var partDelimiter = "!|%";
             var itemDelimiter = "%|!";
-            bool _isNumeric;
             foreach (var tick in chunk.Records.ToTickRecords())
             {
-                _isNumeric = double.TryParse(tick.Values.ToArray()[0].ToString(), out _temp);
-                if (_isNumeric==true){
-                    var temp = "";
-                    temp = tick.Values.ToArray()[0].ToString();
-                    if(temp!=""){
+                if (double.TryParse(tick.Values.ToArray()[0].ToString(), out _)){
+                    var value = tick.Values.ToArray()[0].ToString();
+                    if(value!=""){
                         // num counts the records written from every chunk, so no separator precedes
                         // the first one even if earlier records were skipped.
                         if (num != 0) result.Append(itemDelimiter);
-                        result.Append(tick.Timestamp.Value.ToShortDateString()).Append(partDelimiter).Append(temp);
+                        result.Append(tick.Timestamp.Value.ToShortDateString()).Append(partDelimiter).Append(value);
                         num++;
                     }
                 }
