@@ -4,27 +4,27 @@ using System.Runtime.InteropServices;
 namespace Dex2
 {
     #region Helper Enums
+    /// <summary>
+    /// Values must match the COM enumeration numerically; do not renumber.
+    /// </summary>
     [Guid("A5AE81CA-B1A1-4521-8346-4714890C9B47")]
     [ComVisible(true)]
     public enum DEX2_DataStatus
     {
-        /// <summary>
-        /// Values must match the COM enumeration numerically; do not renumber.
-        /// </summary>
         DE_DS_FULL = 0x1,
         DE_DS_PARTIAL = 0x2,
         DE_DS_NULL_ERROR = 0x3,
         DE_DS_NULL_EMPTY = 0x4,
         DE_DS_NULL_TIMEOUT = 0x5
     }
+    /// <summary>
+    /// Numeric values are passed to the COM Initialize call and must match the native
+    /// definition.
+    /// </summary>
     [Guid("CA349B32-C754-446E-9EA5-FB779DD84C4F")]
     [ComVisible(true)]
     public enum DEX2_MetadataCaller
     {
-        /// <summary>
-        /// Numeric values are passed to the COM Initialize call and must match the native
-        /// definition.
-        /// </summary>
         DE_MC_UNKNOWN = 0,
         DE_MC_XTRA = 1,
         DE_MC_POWERLINK = 2,
@@ -47,14 +47,14 @@ namespace Dex2
         Int32 Initialize([In] DEX2_MetadataCaller a_caller,
         [Optional][MarshalAs(UnmanagedType.Struct)][In] Object varILogger);
     }
+    /// <summary>
+    /// Properties are marshalled as VARIANTs; instrument and field lists are passed as object
+    /// arrays.
+    /// </summary>
     [ComImport]
     [Guid("DDEAD50E-4D36-4713-A553-6B365A7621EC")]
     public interface IRData
     {
-        /// <summary>
-        /// Properties are marshalled as VARIANTs; instrument and field lists are passed as object
-        /// arrays.
-        /// </summary>
         [DispId(1)]
         object InstrumentIDList { [DispId(1)][return: MarshalAs(UnmanagedType.Struct)]get; [DispId(1)][param: MarshalAs(UnmanagedType.Struct), In]set; }
         [DispId(2)]

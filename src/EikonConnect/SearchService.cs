@@ -8,10 +8,6 @@ namespace EikonConnect
 {
     public partial class SearchService : IDisposable
     {
-        /// <summary>
-        /// Each search response replaces queryResults, so only the latest response's codes are
-        /// kept.
-        /// </summary>
         RSearchMgr searchMgr;
         RSearchQuery query;
         int cookie;
@@ -27,6 +23,10 @@ namespace EikonConnect
         private void StopFrame() => frame.Continue = false;
 
         System.Threading.ManualResetEvent resetEventUpdated;
+        /// <summary>
+        /// Each search response replaces queryResults, so only the latest response's codes are
+        /// kept.
+        /// </summary>
         ArrayList queryResults = new ArrayList();
 
         public SearchService(RSearchMgr searchMgr)
