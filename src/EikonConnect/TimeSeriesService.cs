@@ -103,8 +103,8 @@ namespace EikonConnect
             var itemDelimiter = "%|!";
             foreach (var tick in chunk.Records.ToTickRecords())
             {
-                if (double.TryParse(tick.Values.ToArray()[0].ToString(), out _)){
-                    var value = tick.Values.ToArray()[0].ToString();
+                var value = tick.Values.ToArray()[0].ToString();
+                if (double.TryParse(value, out _)){
                     if(value!=""){
                         // num counts the records written from every chunk, so no separator precedes
                         // the first one even if earlier records were skipped.
